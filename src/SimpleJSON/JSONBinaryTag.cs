@@ -1,0 +1,19 @@
+using System;
+
+namespace SimpleJSON
+{
+	/// <summary>
+	/// Values are explicit, so reordering members keeps each tag number.
+	/// </summary>
+	public enum JSONBinaryTag
+	{
+		Array = 1,
+		Class = 2,
+		Value = 3,
+		IntValue = 4,
+		DoubleValue = 5,
+		BoolValue = 6,
+		FloatValue = 7,
+	}
+
+}
