@@ -1,0 +1,43 @@
+// Stand-in for UnityEngine: Time, advanced by EngineHost.Step.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal static double s_time;
+        internal static double s_unscaledTime;
+
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+
+        public static float time
+        {
+            get { return (float)s_time; }
+        }
+
+        public static float unscaledTime
+        {
+            get { return (float)s_unscaledTime; }
+        }
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            deltaTime = dt * timeScale;
+            s_time += deltaTime;
+            s_unscaledTime += dt;
+        }
+
+        internal static void Reset()
+        {
+            s_time = 0;
+            s_unscaledTime = 0;
+            deltaTime = 0f;
+            unscaledDeltaTime = 0f;
+            timeScale = 1f;
+            frameCount = 0;
+        }
+    }
+}
