@@ -21,7 +21,7 @@ public class SecondTools : MonoBehaviour {
         });
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1 , 0.5f);
     }
-	public void hideTools(float delay)
+	public void hideTools(float delay = 0)
 	{
 		transform.DOLocalMoveX(-200, 1).SetDelay(delay).OnComplete(delegate () {
 			// Only the first child is destroyed, which suits one tool set loaded per showing.
