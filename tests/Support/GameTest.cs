@@ -97,7 +97,13 @@ public abstract class GameTest : IDisposable
     protected static void RegisterCommonPrefabs()
     {
         Prefab<SceneLoading>("SceneLoading");
-        Prefab<TalkUIController>("TalkUI");
+        Prefab<TalkUIController>("TalkUI", c =>
+        {
+            foreach (RectTransform part in new[] { c.leftName, c.rightName, c.leftAvatar, c.rightAvatar })
+            {
+                part.gameObject.AddComponent<Image>();
+            }
+        });
         Prefab<SceneLockedController>("SceneLocked", c => c.btnLock.gameObject.AddComponent<Button>());
         Prefab<MiniShopController>("MiniShopPopUp");
         Prefab<ShopController>("ShopPopUp");
