@@ -5,7 +5,8 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Drags a tool with the pointer and hands begin, move, end and click to its BaseTool. A released
-/// tool goes back home; the return re-enables canDrag and raises OnTweenOverAction.
+/// tool goes back home; the return re-enables canDrag and raises OnTweenOverAction, and
+/// BackImmediate re-enables the drag.
 /// </summary>
 public class UGUIDrag : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
@@ -138,6 +139,8 @@ public class UGUIDrag : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, 
         }
         dragTarget.localPosition = m_homePos;
         dragTarget.localScale = m_homeScale;
+        // Back home at once, the tool can be dragged again (the cinema glasses go on a second guest).
+        enabled = true;
     }
 
     void onBackOver()
