@@ -105,10 +105,26 @@ public abstract class GameTest : IDisposable
             }
         });
         Prefab<SceneLockedController>("SceneLocked", c => c.btnLock.gameObject.AddComponent<Button>());
-        Prefab<MiniShopController>("MiniShopPopUp");
-        Prefab<ShopController>("ShopPopUp");
-        Prefab<RateUS>("list_rateUS_Auto", c => c.gameObject.AddComponent<ViewEffect>());
-        Prefab<RateUS>("list_rateUS_Click", c => c.gameObject.AddComponent<ViewEffect>());
+        Popup<MiniShopController>("MiniShopPopUp");
+        Popup<ShopController>("ShopPopUp");
+        Popup<RateUS>("list_rateUS_Auto");
+        Popup<RateUS>("list_rateUS_Click");
+        Prefab<RewardAds>("RewardAds");
+    }
+
+    /// <summary>
+    /// A pop-up prefab: its ViewEffect comes first, so that it has placed itself (its Start) before
+    /// the view's Start shows it.
+    /// </summary>
+    protected static void Popup<T>(string path) where T : Component
+    {
+        EngineHost.RegisterPrefab(path, () =>
+        {
+            GameObject go = new GameObject(path);
+            go.AddComponent<ViewEffect>();
+            Fill<T>(go);
+            return go;
+        });
     }
 
     protected static PointerEventData Pointer(Vector3 world)
