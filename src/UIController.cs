@@ -20,6 +20,7 @@ public class UIController : BaseLoad
     public PublicBtnListController publicBtnListController;
     public GameObject book;
     public GameObject btnSkip;
+    public ReplayController replayController;
 
     protected List<BaseTool[]> toolsList = new List<BaseTool[]>();
     protected int toolsTotalCount;
@@ -28,6 +29,7 @@ public class UIController : BaseLoad
     protected List<StoryAnimationTalk> storyTalk = new List<StoryAnimationTalk>();
 
     private bool m_quitHooked = false;
+    private bool m_replayHooked = false;
     private bool m_levelDone = false;
     private Coroutine m_talk;
     private Action m_onSkip;
@@ -45,16 +47,21 @@ public class UIController : BaseLoad
     /// </summary>
     protected virtual void Start()
     {
-        hookQuit();
+        hookButtons();
         StartGame();
     }
 
-    private void hookQuit()
+    private void hookButtons()
     {
         if (!m_quitHooked && publicBtnListController != null)
         {
             publicBtnListController.OnQuit += quitPage;
             m_quitHooked = true;
+        }
+        if (!m_replayHooked && replayController != null)
+        {
+            replayController.OnClickReplay += replay;
+            m_replayHooked = true;
         }
     }
 
@@ -64,7 +71,7 @@ public class UIController : BaseLoad
     /// </summary>
     protected void showBook(int levelId, string storySoundPath, float delayTime, float endTime)
     {
-        hookQuit();
+        hookButtons();
         if (UnlockManager.instance.isLevelLocked(levelId))
         {
             SceneLockedController.Show(MySceneManager.LevelScenes[levelId - 1], () =>
