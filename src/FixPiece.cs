@@ -4,11 +4,17 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// A broken piece that is fixed when it is released with its hit point on its outline (the
-/// colliders of collidersContainer); OnFixed is raised then.
+/// colliders of collidersContainer, read at Start); OnFixed is raised then.
 /// </summary>
 public class FixPiece : CollisionTriggerTool
 {
     public event Action<FixPiece> OnFixed;
+
+    protected override void Start()
+    {
+        base.Start();
+        updateContainer();
+    }
 
     protected override void OnDragToolEnd(UGUIDrag drag, PointerEventData eventData)
     {

@@ -11,8 +11,6 @@ public class MovieTheaterTests : GameTest
     public MovieTheaterTests()
     {
         Canvases();
-        Prefab<MiniShopController>("MiniShopPopUp", c => c.gameObject.AddComponent<ViewEffect>().effectTarget = c.transform);
-        Prefab<RewardAds>("RewardAds");
         Prefab<ToolsImageLoader>("SecondTool/DrinkTools", bar =>
         {
             for (int i = 0; i < 3; i++)
