@@ -11,81 +11,55 @@ public class BaseLoad : MonoBehaviour
 {
     protected IEnumerator LoadSpriteAndReplace(string url, SpriteRenderer sr, Action<Texture2D> callBack = null)
     {
-        var www = new WWW(FileUtil.streamingAssetPath + url);
-        yield return www;
-
-        if (www.isDone)
+        return load(url, (Texture2D tex) =>
         {
-            if (sr)
+            if (!sr)
+                return;
+            // A sprite made at runtime (not packed, with a texture) is freed before it is
+            // replaced; otherwise the reference is just cleared.
+            if (sr.sprite && !sr.sprite.packed && sr.sprite.texture)
             {
-                // A sprite made at runtime (not packed, with a texture) is freed before it is
-                // replaced; otherwise the reference is just cleared.
-                if (sr.sprite && !sr.sprite.packed && sr.sprite.texture)
-                {
-                    DestroyImmediate(sr.sprite.texture, false);
-                    DestroyImmediate(sr.sprite, false);
-                }
-                else
-                {
-                    sr.sprite = null;
-                }
-            }
-
-            if (string.IsNullOrEmpty(www.error))
-            {
-                var tex = www.textureNonReadable;
-                tex.wrapMode = TextureWrapMode.Clamp;
-                if (sr)
-                {
-                    sr.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100f, 0u, SpriteMeshType.FullRect);
-                }
-                tex.name = url;
-                if (callBack != null)
-                {
-                    callBack(tex);
-                }
+                DestroyImmediate(sr.sprite.texture, false);
+                DestroyImmediate(sr.sprite, false);
             }
             else
             {
-                if (callBack != null)
-                {
-                    callBack(null);
-                }
+                sr.sprite = null;
             }
-        }
-
-        www.Dispose();
+            if (tex != null)
+                sr.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100f, 0u, SpriteMeshType.FullRect);
+        }, callBack);
     }
 
     protected IEnumerator LoadSpriteAndReplace(string url, Image img, Action<Texture2D> callBack = null)
+    {
+        return load(url, (Texture2D tex) =>
+        {
+            if (img && tex != null)
+            {
+                img.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100);
+                img.SetNativeSize();
+            }
+        }, callBack);
+    }
+
+    IEnumerator load(string url, Action<Texture2D> replace, Action<Texture2D> callBack)
     {
         var www = new WWW(FileUtil.streamingAssetPath + url);
         yield return www;
 
         if (www.isDone)
         {
+            Texture2D tex = null;
             if (string.IsNullOrEmpty(www.error))
             {
-                var tex = www.textureNonReadable;
+                tex = www.textureNonReadable;
                 tex.wrapMode = TextureWrapMode.Clamp;
-                if (img)
-                {
-                    img.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100);
-                    img.SetNativeSize();
-                }
                 tex.name = url;
-                if (callBack != null)
-                {
-                    callBack(tex);
-                }
             }
-            else
-            {
-                if (callBack != null)
-                {
-                    callBack(null);
-                }
-            }
+            replace(tex);
+            if (callBack != null)
+                callBack(tex);
         }
 
         www.Dispose();
