@@ -75,6 +75,9 @@ namespace UnityEngine
             CoroutineRunner.Resume(false);
             DG.Tweening.TweenEngine.Tick(Time.deltaTime, Time.unscaledDeltaTime);
             SendToAll("LateUpdate");
+            // As in Unity, objects destroyed this frame are gone before rendering, so before the
+            // end-of-frame coroutines resume.
+            ProcessDestroys();
             CoroutineRunner.Resume(true);
             ProcessDestroys();
             ProcessSceneLoads();
