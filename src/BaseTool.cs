@@ -71,8 +71,8 @@ public class BaseTool : MonoBehaviour
     {
         if (tool_default_Image != null)
             m_tool_default_sprite = tool_default_Image.sprite;
-        if ((colliders == null || colliders.Length == 0) && collidersContainer != null)
-            updateContainer();
+        // colliders is not filled from collidersContainer here: only updateContainer does that, so
+        // a tool can name a container yet have no targets (JuiceView's unrequested juices).
     }
 
     void linkDrag()
