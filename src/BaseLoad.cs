@@ -31,7 +31,7 @@ public class BaseLoad : MonoBehaviour
         }, callBack);
     }
 
-    protected IEnumerator LoadSpriteAndReplace(string url, Image img, Action<Texture2D> callBack = null)
+    protected IEnumerator LoadSpriteAndReplace(string url, Image img)
     {
         return load(url, (Texture2D tex) =>
         {
@@ -40,7 +40,7 @@ public class BaseLoad : MonoBehaviour
                 img.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100);
                 img.SetNativeSize();
             }
-        }, callBack);
+        }, null);
     }
 
     IEnumerator load(string url, Action<Texture2D> replace, Action<Texture2D> callBack)

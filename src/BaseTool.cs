@@ -113,7 +113,7 @@ public class BaseTool : MonoBehaviour
 
     internal void click(PointerEventData eventData)
     {
-        if (!enabled || !canUse || refuseLocked())
+        if (!beginDragAllowed())
             return;
         OnClickTool();
     }
@@ -219,10 +219,7 @@ public class BaseTool : MonoBehaviour
 
     protected void showToolParticles(Vector3 pos)
     {
-        GameObject prefab = Resources.Load<GameObject>("1toolstar");
-        if (prefab == null)
-            return;
-        GameObject particle = Instantiate(prefab);
+        GameObject particle = Instantiate(Resources.Load<GameObject>("1toolstar"));
         particle.transform.position = pos;
         Destroy(particle, 2f);
     }
@@ -233,10 +230,7 @@ public class BaseTool : MonoBehaviour
     protected Collider2D[] hitColliders()
     {
         List<Collider2D> hits = new List<Collider2D>();
-        if (colliders == null)
-            return hits.ToArray();
-        Transform point = drag.triggerPos != null ? drag.triggerPos : drag.dragTarget;
-        Vector2 pos = new Vector2(point.position.x, point.position.y);
+        Vector2 pos = new Vector2(drag.triggerPos.position.x, drag.triggerPos.position.y);
         foreach (Collider2D col in colliders)
         {
             if (col != null && col.enabled && col.gameObject.activeInHierarchy && col.OverlapPoint(pos))
@@ -275,8 +269,7 @@ public class BaseTool : MonoBehaviour
             lockId = string.IsNullOrEmpty(toolName) ? name : toolName;
         if (isLocked() && m_lockIcon == null)
         {
-            GameObject prefab = Resources.Load<GameObject>("Lock");
-            m_lockIcon = prefab != null ? Instantiate(prefab) : new GameObject("Lock");
+            m_lockIcon = Instantiate(Resources.Load<GameObject>("Lock"));
             m_lockIcon.transform.SetParent(transform, false);
             m_lockIcon.transform.localPosition = new Vector3(offset.x, offset.y, 0);
             m_lockIcon.transform.localScale = Vector3.one * scale;

@@ -27,9 +27,6 @@ public static class BlockLayer
         m_layer.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
     }
 
-    /// <summary>
-    /// Removes the layer after delay seconds.
-    /// </summary>
     public static void Remove(float delay)
     {
         if (m_layer != null)

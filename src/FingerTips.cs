@@ -11,8 +11,7 @@ public class FingerTips : MonoBehaviour
 
     public static FingerTips Create(Transform parent = null)
     {
-        GameObject prefab = Resources.Load<GameObject>(PrefabPath);
-        GameObject go = prefab != null ? Instantiate(prefab) : new GameObject(PrefabPath);
+        GameObject go = Instantiate(Resources.Load<GameObject>(PrefabPath));
         if (parent != null)
             go.transform.SetParent(parent, false);
         FingerTips tips = go.GetComponent<FingerTips>();

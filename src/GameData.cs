@@ -36,9 +36,6 @@ public class GameData
         get { return 5; }
     }
 
-    /// <summary>
-    /// Nothing is cached: the values are read from PlayerPrefs each time they are asked for.
-    /// </summary>
     public void loadDatas()
     {
         Debug.Log("GameData: max available level " + MaxAvailableId + ", levels completed " + LevelCompleteTimes + " times");
@@ -103,9 +100,6 @@ public class GameData
         }
     }
 
-    /// <summary>
-    /// How many times any level has been completed.
-    /// </summary>
     public int LevelCompleteTimes
     {
         get { return PlayerPrefs.GetInt(KEY_COMPLETE_TIMES, 0); }

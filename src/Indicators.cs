@@ -25,8 +25,7 @@ public class Indicators : MonoBehaviour
     public void showIndicator(string key, Vector3 pos)
     {
         removeIndicator(key);
-        GameObject prefab = Resources.Load<GameObject>(PrefabPath);
-        GameObject indicator = prefab != null ? Instantiate(prefab) : new GameObject(PrefabPath);
+        GameObject indicator = Instantiate(Resources.Load<GameObject>(PrefabPath));
         indicator.transform.SetParent(transform, false);
         indicator.transform.position = pos;
         m_indicators[key] = indicator;
@@ -37,8 +36,7 @@ public class Indicators : MonoBehaviour
         GameObject indicator;
         if (m_indicators.TryGetValue(key, out indicator))
         {
-            if (indicator != null)
-                Destroy(indicator);
+            Destroy(indicator);
             m_indicators.Remove(key);
         }
     }
@@ -47,8 +45,7 @@ public class Indicators : MonoBehaviour
     {
         foreach (GameObject indicator in m_indicators.Values)
         {
-            if (indicator != null)
-                Destroy(indicator);
+            Destroy(indicator);
         }
         m_indicators.Clear();
     }

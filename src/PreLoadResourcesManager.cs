@@ -52,10 +52,7 @@ public class PreLoadResourcesManager : MonoBehaviour
     {
         yield return null;
         m_loadingCount--;
-        if (callBack != null)
-        {
-            callBack();
-        }
+        callBack();
         if (m_loadingCount == 0 && CallBack != null)
         {
             Action handlers = CallBack;

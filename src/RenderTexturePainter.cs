@@ -14,7 +14,7 @@ public class RenderTexturePainter : MonoBehaviour
         Erase,
     }
 
-    public const int GridSize = 64;
+    const int GridSize = 64;
 
     public PaintType paintType = PaintType.DrawLine;
     public Color penColor = Color.white;

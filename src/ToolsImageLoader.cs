@@ -13,8 +13,6 @@ public class ToolsImageLoader : MonoBehaviour
 
     void Awake()
     {
-        if (selectBtn == null)
-            return;
         selectBtn.SetActive(false);
         EventTriggerListener.Get(selectBtn).OnDown += (go, eventData) =>
         {
@@ -26,7 +24,6 @@ public class ToolsImageLoader : MonoBehaviour
 
     public void showSelectBtn()
     {
-        if (selectBtn != null)
-            selectBtn.SetActive(true);
+        selectBtn.SetActive(true);
     }
 }

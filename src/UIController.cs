@@ -28,8 +28,6 @@ public class UIController : BaseLoad
     protected int toolsFinishedCount;
     protected List<StoryAnimationTalk> storyTalk = new List<StoryAnimationTalk>();
 
-    private bool m_quitHooked = false;
-    private bool m_replayHooked = false;
     private bool m_levelDone = false;
     private Coroutine m_talk;
     private Action m_onSkip;
@@ -53,16 +51,10 @@ public class UIController : BaseLoad
 
     private void hookButtons()
     {
-        if (!m_quitHooked && publicBtnListController != null)
-        {
+        if (publicBtnListController != null)
             publicBtnListController.OnQuit += quitPage;
-            m_quitHooked = true;
-        }
-        if (!m_replayHooked && replayController != null)
-        {
+        if (replayController != null)
             replayController.OnClickReplay += replay;
-            m_replayHooked = true;
-        }
     }
 
     /// <summary>
@@ -88,22 +80,17 @@ public class UIController : BaseLoad
 
     IEnumerator playBook(string storySoundPath, float delayTime, float endTime)
     {
-        if (book != null)
-        {
-            book.SetActive(true);
-            book.transform.localScale = Vector3.zero;
-            book.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack);
-        }
+        book.SetActive(true);
+        book.transform.localScale = Vector3.zero;
+        book.transform.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack);
         AudioManager.Instance.PlaySoundEffect("LvStory/book");
         AudioManager.Instance.PlayMusic(storySoundPath, 1f, false);
 
         yield return new WaitForSeconds(delayTime);
 
-        if (book != null)
-            book.transform.DOScale(Vector3.zero, endTime).SetEase(Ease.InBack);
+        book.transform.DOScale(Vector3.zero, endTime).SetEase(Ease.InBack);
         yield return new WaitForSeconds(endTime);
-        if (book != null)
-            book.SetActive(false);
+        book.SetActive(false);
 
         StartGame();
     }
@@ -133,9 +120,6 @@ public class UIController : BaseLoad
         toolsPlate.PopTools();
     }
 
-    /// <summary>
-    /// Called by every tool when it finishes.
-    /// </summary>
     public void toolFinished(BaseTool tool)
     {
         onToolDone(tool);

@@ -10,7 +10,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
         InSine,
         OutQuad,

@@ -7,7 +7,6 @@ namespace Spine.Unity
     {
         // Neither type is serializable, so Instantiate leaves a clone its own fresh state.
         public Spine.AnimationState state = new Spine.AnimationState();
-        public Skeleton skeleton = new Skeleton();
         public float timeScale = 1f;
 
         void Update()

@@ -7,13 +7,8 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
     }
 
     public static class Application
@@ -21,11 +16,6 @@ namespace UnityEngine
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.Android; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
         }
 
         public static string persistentDataPath

@@ -22,20 +22,6 @@ namespace UnityEngine
             }
             return new Bounds(new Vector3((minX + maxX) * 0.5f, (minY + maxY) * 0.5f, z), new Vector3(maxX - minX, maxY - minY, 0f));
         }
-
-        internal static bool Inside(Vector2[] poly, Vector2 p)
-        {
-            bool inside = false;
-            for (int i = 0, j = poly.Length - 1; i < poly.Length; j = i++)
-            {
-                if ((poly[i].y > p.y) != (poly[j].y > p.y)
-                    && p.x < (poly[j].x - poly[i].x) * (p.y - poly[i].y) / (poly[j].y - poly[i].y) + poly[i].x)
-                {
-                    inside = !inside;
-                }
-            }
-            return inside;
-        }
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -63,68 +49,6 @@ namespace UnityEngine
         {
             Vector3 local = transform.InverseTransformPoint(point) - (Vector3)offset;
             return System.Math.Abs(local.x) <= size.x * 0.5f && System.Math.Abs(local.y) <= size.y * 0.5f;
-        }
-    }
-
-    public sealed class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-
-        private float WorldRadius
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return radius * System.Math.Max(System.Math.Abs(s.x), System.Math.Abs(s.y));
-            }
-        }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                float d = WorldRadius * 2f;
-                return new Bounds(transform.TransformPoint(offset), new Vector3(d, d, 0f));
-            }
-        }
-
-        public override bool OverlapPoint(Vector2 point)
-        {
-            Vector3 c = transform.TransformPoint(offset);
-            float dx = point.x - c.x;
-            float dy = point.y - c.y;
-            return dx * dx + dy * dy <= WorldRadius * WorldRadius;
-        }
-    }
-
-    public sealed class PolygonCollider2D : Collider2D
-    {
-        public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-
-        private Vector3[] WorldPoints()
-        {
-            var result = new Vector3[points.Length];
-            for (int i = 0; i < points.Length; i++)
-            {
-                result[i] = transform.TransformPoint(points[i] + offset);
-            }
-            return result;
-        }
-
-        public override Bounds bounds
-        {
-            get { return BoundsOf(WorldPoints(), transform.position.z); }
-        }
-
-        public override bool OverlapPoint(Vector2 point)
-        {
-            Vector3[] world = WorldPoints();
-            var poly = new Vector2[world.Length];
-            for (int i = 0; i < world.Length; i++)
-            {
-                poly[i] = world[i];
-            }
-            return Inside(poly, point);
         }
     }
 }

@@ -5,16 +5,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276
     }
 
     public static class Input
@@ -36,22 +27,12 @@ namespace UnityEngine
             return s_frameButtons[button];
         }
 
-        public static bool GetMouseButtonDown(int button)
-        {
-            return s_frameButtons[button] && !s_prevButtons[button];
-        }
-
         public static bool GetMouseButtonUp(int button)
         {
             return !s_frameButtons[button] && s_prevButtons[button];
         }
 
         public static bool GetKeyDown(KeyCode key)
-        {
-            return s_frameKeys.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
         {
             return s_frameKeys.Contains(key);
         }

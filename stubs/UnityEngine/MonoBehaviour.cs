@@ -31,14 +31,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (routine != null)
-            {
-                CoroutineRunner.Stop(this, routine);
-            }
-        }
-
         public void StopAllCoroutines()
         {
             CoroutineRunner.Stop(this, null);
@@ -77,11 +69,6 @@ namespace UnityEngine
                 map[name] = found;
             }
             return found;
-        }
-
-        internal static bool Has(MonoBehaviour b, string name)
-        {
-            return FindMethod(b.GetType(), name) != null;
         }
 
         internal static void Send(MonoBehaviour b, string name)

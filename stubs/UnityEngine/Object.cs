@@ -80,19 +80,9 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Cloner.Clone(original, null, false, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, false, true, position, rotation);
         }
 
         public static void Destroy(Object obj)

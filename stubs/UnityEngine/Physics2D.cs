@@ -26,12 +26,6 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            Collider2D[] all = OverlapPointAll(point, layerMask);
-            return all.Length > 0 ? all[0] : null;
-        }
     }
 
     public struct LayerMask
@@ -41,20 +35,6 @@ namespace UnityEngine
         public static int NameToLayer(string layerName)
         {
             return layerName == "" ? -1 : System.Array.IndexOf(s_names, layerName);
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
         }
     }
 }

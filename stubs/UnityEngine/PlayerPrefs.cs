@@ -82,16 +82,6 @@ namespace UnityEngine
             Values[key] = value;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = value;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
@@ -105,16 +95,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
         }
 
         internal static void Reset()

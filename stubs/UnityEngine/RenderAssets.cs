@@ -5,10 +5,7 @@ namespace UnityEngine
 {
     public enum TextureWrapMode
     {
-        Repeat,
         Clamp,
-        Mirror,
-        MirrorOnce,
     }
 
     public enum SpriteMeshType
@@ -75,11 +72,6 @@ namespace UnityEngine
             return Create(texture, rect, pivot, pixelsPerUnit, 0u, SpriteMeshType.Tight);
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude)
-        {
-            return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight);
-        }
-
         // pivot is given relative to the rect (0..1) and kept in pixels, as Unity does.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
         {
@@ -93,7 +85,6 @@ namespace UnityEngine
 
         public Texture2D texture { get { return m_texture; } }
         public Rect rect { get { return m_rect; } }
-        public Vector2 pivot { get { return m_pivot; } }
         public float pixelsPerUnit { get { return m_pixelsPerUnit; } }
         public bool packed { get { return false; } }
 
@@ -155,21 +146,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             m_floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return m_floats.TryGetValue(name, out float f) ? f : 0f;
-        }
-
-        public void SetColor(string name, Color value)
-        {
-            m_colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            return m_colors.TryGetValue(name, out Color c) ? c : new Color(0f, 0f, 0f, 0f);
         }
 
         public void SetTexture(string name, Texture value)

@@ -20,16 +20,6 @@ namespace UnityEngine
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
 
-        public Material sharedMaterial
-        {
-            get { return m_sharedMaterial; }
-            set
-            {
-                m_sharedMaterial = value;
-                m_materialOwner = null;
-            }
-        }
-
         // As in Unity, reading material gives this renderer its own copy of the shared material.
         public Material material
         {
@@ -97,29 +87,10 @@ namespace UnityEngine
     {
     }
 
-    public struct AnimatorStateInfo
-    {
-        private string m_name;
-
-        internal AnimatorStateInfo(string name)
-        {
-            m_name = name;
-        }
-
-        public bool IsName(string name)
-        {
-            return m_name == name;
-        }
-    }
-
     // Records parameters and the states asked for; there are no clips or transitions.
     public class Animator : Behaviour
     {
-        // Runtime state: a clone starts afresh, as in Unity.
-        [NonSerialized] private Dictionary<string, float> m_floats = new Dictionary<string, float>();
-        [NonSerialized] private Dictionary<string, int> m_ints = new Dictionary<string, int>();
         [NonSerialized] private Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
-        [NonSerialized] private string m_state = "";
 
         // Every trigger set and every state played, in order (for tests).
         [NonSerialized] internal List<string> m_triggerLog = new List<string>();
@@ -133,65 +104,14 @@ namespace UnityEngine
             m_triggerLog.Add(name);
         }
 
-        public void ResetTrigger(string name)
-        {
-            m_bools[name] = false;
-        }
-
-        public void SetBool(string name, bool value)
-        {
-            m_bools[name] = value;
-        }
-
         public bool GetBool(string name)
         {
             return m_bools.TryGetValue(name, out bool b) && b;
         }
 
-        public void SetInteger(string name, int value)
-        {
-            m_ints[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return m_ints.TryGetValue(name, out int i) ? i : 0;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            m_floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return m_floats.TryGetValue(name, out float f) ? f : 0f;
-        }
-
         public void Play(string stateName)
         {
-            Play(stateName, -1, float.NegativeInfinity);
-        }
-
-        public void Play(string stateName, int layer)
-        {
-            Play(stateName, layer, float.NegativeInfinity);
-        }
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            m_state = stateName;
             m_stateLog.Add(stateName);
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration)
-        {
-            Play(stateName);
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            return new AnimatorStateInfo(m_state);
         }
     }
 
@@ -236,35 +156,23 @@ namespace UnityEngine
 
         public bool isPlaying { get { return m_playing; } }
 
+        // As in Unity, this system and those below it.
         public void Play()
         {
-            Play(true);
-        }
-
-        public void Play(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps.m_playing = true;
-            }
+            SetPlaying(true);
         }
 
         public void Stop()
         {
-            Stop(true);
+            SetPlaying(false);
         }
 
-        public void Stop(bool withChildren)
+        private void SetPlaying(bool playing)
         {
-            foreach (ParticleSystem ps in Systems(withChildren))
+            foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
             {
-                ps.m_playing = false;
+                ps.m_playing = playing;
             }
-        }
-
-        private ParticleSystem[] Systems(bool withChildren)
-        {
-            return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         }
     }
 
@@ -301,39 +209,11 @@ namespace UnityEngine
         {
             m_playing = false;
         }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1f);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip != null)
-            {
-                m_playLog.Add(clip);
-            }
-        }
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-    }
-
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace,
-    }
-
-    public class Canvas : Behaviour
-    {
-        public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
     }
 }

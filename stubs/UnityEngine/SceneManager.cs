@@ -19,12 +19,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode
-    {
-        Single = 0,
-        Additive = 1
-    }
-
     public struct Scene
     {
         private readonly string m_name;
@@ -47,11 +41,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene()
         {
             return new Scene(s_activeScene);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            LoadSceneAsync(sceneName);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)

@@ -39,11 +39,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(bytes); }
-        }
-
         public Texture2D texture
         {
             get

@@ -7,16 +7,6 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
     public interface IPointerDownHandler : IEventSystemHandler
     {
         void OnPointerDown(PointerEventData eventData);
@@ -30,11 +20,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler
     {
         void OnPointerClick(PointerEventData eventData);
-    }
-
-    public interface IInitializePotentialDragHandler : IEventSystemHandler
-    {
-        void OnInitializePotentialDrag(PointerEventData eventData);
     }
 
     public interface IBeginDragHandler : IEventSystemHandler
@@ -52,11 +37,6 @@ namespace UnityEngine.EventSystems
         void OnEndDrag(PointerEventData eventData);
     }
 
-    public interface IDropHandler : IEventSystemHandler
-    {
-        void OnDrop(PointerEventData eventData);
-    }
-
     public static class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
@@ -71,26 +51,18 @@ namespace UnityEngine.EventSystems
             return result;
         }
 
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } =
-            (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } =
-            (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } =
             (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } =
             (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } =
             (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } =
-            (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IBeginDragHandler> beginDragHandler { get; } =
             (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IDragHandler> dragHandler { get; } =
             (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IEndDragHandler> endDragHandler { get; } =
             (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IDropHandler> dropHandler { get; } =
-            (h, d) => h.OnDrop(ValidateEventData<PointerEventData>(d));
 
         // The components of target implementing T; a Behaviour only when active and enabled.
         private static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
