@@ -28,6 +28,16 @@ namespace DG.Tweening
             return new Tweener(target, duration, startup);
         }
 
+        // One float, read by get when the tween starts and written back through set.
+        static Tweener Float(object target, float duration, Func<float> get, Action<float> set, float endValue)
+        {
+            return Make(target, duration, () =>
+            {
+                float s = get();
+                return p => set(L(s, endValue, p));
+            });
+        }
+
         // Shortest turn per axis, like DOTween's RotateMode.Fast.
         static Vector3 Shortest(Vector3 from, Vector3 to)
         {
@@ -68,16 +78,12 @@ namespace DG.Tweening
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
+            return Float(target, duration, () => target.position.x, x =>
             {
-                float s = target.position.x;
-                return p =>
-                {
-                    var v = target.position;
-                    v.x = L(s, endValue, p);
-                    target.position = v;
-                };
-            });
+                var v = target.position;
+                v.x = x;
+                target.position = v;
+            }, endValue);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
@@ -91,30 +97,22 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
+            return Float(target, duration, () => target.localPosition.x, x =>
             {
-                float s = target.localPosition.x;
-                return p =>
-                {
-                    var v = target.localPosition;
-                    v.x = L(s, endValue, p);
-                    target.localPosition = v;
-                };
-            });
+                var v = target.localPosition;
+                v.x = x;
+                target.localPosition = v;
+            }, endValue);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
+            return Float(target, duration, () => target.localPosition.y, x =>
             {
-                float s = target.localPosition.y;
-                return p =>
-                {
-                    var v = target.localPosition;
-                    v.y = L(s, endValue, p);
-                    target.localPosition = v;
-                };
-            });
+                var v = target.localPosition;
+                v.y = x;
+                target.localPosition = v;
+            }, endValue);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -133,30 +131,22 @@ namespace DG.Tweening
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
+            return Float(target, duration, () => target.localScale.x, x =>
             {
-                float s = target.localScale.x;
-                return p =>
-                {
-                    var v = target.localScale;
-                    v.x = L(s, endValue, p);
-                    target.localScale = v;
-                };
-            });
+                var v = target.localScale;
+                v.x = x;
+                target.localScale = v;
+            }, endValue);
         }
 
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
+            return Float(target, duration, () => target.localScale.y, x =>
             {
-                float s = target.localScale.y;
-                return p =>
-                {
-                    var v = target.localScale;
-                    v.y = L(s, endValue, p);
-                    target.localScale = v;
-                };
-            });
+                var v = target.localScale;
+                v.y = x;
+                target.localScale = v;
+            }, endValue);
         }
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
@@ -213,53 +203,37 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
+            return Float(target, duration, () => target.anchoredPosition.x, x =>
             {
-                float s = target.anchoredPosition.x;
-                return p =>
-                {
-                    var v = target.anchoredPosition;
-                    v.x = L(s, endValue, p);
-                    target.anchoredPosition = v;
-                };
-            });
+                var v = target.anchoredPosition;
+                v.x = x;
+                target.anchoredPosition = v;
+            }, endValue);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
+            return Float(target, duration, () => target.color.a, x =>
             {
-                float s = target.color.a;
-                return p =>
-                {
-                    var c = target.color;
-                    c.a = L(s, endValue, p);
-                    target.color = c;
-                };
-            });
+                var v = target.color;
+                v.a = x;
+                target.color = v;
+            }, endValue);
         }
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
+            return Float(target, duration, () => target.color.a, x =>
             {
-                float s = target.color.a;
-                return p =>
-                {
-                    var c = target.color;
-                    c.a = L(s, endValue, p);
-                    target.color = c;
-                };
-            });
+                var v = target.color;
+                v.a = x;
+                target.color = v;
+            }, endValue);
         }
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            return Make(target, duration, () =>
-            {
-                float s = target.alpha;
-                return p => target.alpha = L(s, endValue, p);
-            });
+            return Float(target, duration, () => target.alpha, x => target.alpha = x, endValue);
         }
 
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
