@@ -74,11 +74,18 @@ public class GameData
     }
 
     /// <summary>
-    /// The highest level the player may enter.
+    /// The highest level the player may enter: every level once a levels or full pack is owned.
     /// </summary>
     public int MaxAvailableId
     {
-        get { return PlayerPrefs.GetInt(KEY_MAX_AVAILABLE, 1); }
+        get
+        {
+            if (UnlockManager.instance.isFullUnlocked || UnlockManager.instance.isLevelsUnlocked)
+            {
+                return MaxLevelNum;
+            }
+            return PlayerPrefs.GetInt(KEY_MAX_AVAILABLE, 1);
+        }
     }
 
     public void setMaxAvailableId(int levelId)

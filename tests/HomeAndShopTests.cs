@@ -15,7 +15,7 @@ public class HomeAndShopTests : GameTest
     }
 
     /// <summary>What the home scene holds, with the buttons named as HomeUIController switches on.</summary>
-    static HomeUIController BuildHome()
+    internal static HomeUIController BuildHome()
     {
         Canvases();
         Node("HomePageManager").AddComponent<HomePageManager>();

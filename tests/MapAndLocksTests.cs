@@ -235,20 +235,37 @@ public class MapAndLocksTests : GameTest
     }
 
     [Fact]
-    public void LevelsPackBoughtOnTheMapUnlocksEveryLevelAndItsScene()
+    public void LevelsPackBoughtInTheHomeShopOpensEveryLevelOnTheMap()
     {
-        EnterMap("HomePage");
-        ShopController.ShowShop(GameObject.Find("TopCanvas").transform);
-        EngineHost.Step();
-        Press(Find<ShopController>().btnLevels);
-        Assert.True(ShowsLocked(5));
-
+        GameData.Instance.setMaxAvailableId(3);
+        HomeUIController home = null;
+        EngineHost.RegisterScene("HomePage", () => home = HomeAndShopTests.BuildHome());
+        EngineHost.RegisterScene("StoryPage", () =>
+        {
+            GameObject root = Node("StoryPage");
+            root.SetActive(false);
+            Fill<StoryPageController>(root).pages = new[] { Node("page1", root.transform) };
+            root.SetActive(true);
+        });
+        SceneManager.LoadSceneAsync("HomePage");
+        EngineHost.Run(3f);
+        Press(home.btnShop);
+        EngineHost.Run(1f);
+        ShopController shop = Find<ShopController>();
+        Press(shop.btnLevels);
         PluginManager.Instance.DeliverPurchase(AppConfigs.Iapid_Levels);
-        Assert.Equal(5, GameData.Instance.MaxAvailableId);
-        Assert.False(ShowsLocked(2));
+        Press(shop.btnClose);
+        EngineHost.Run(1f);
+
+        Press(home.btnPlay);
+        GoTo("StoryPage");
+        EngineHost.Run(0.5f);
+        Press(Find<StoryPageController>().btnNext);
+        GoTo(UIController.MapScene);
+        EngineHost.Run(1f);
+        Assert.False(ShowsLocked(4));
         Assert.False(ShowsLocked(5));
 
-        EngineHost.Run(1f);
         EnterCinemaFromMap();
         Assert.True(SceneLockedController.Instance == null);
         Assert.True(m_cinema.book.activeSelf);
