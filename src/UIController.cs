@@ -14,6 +14,7 @@ using UnityEngine.SceneManagement;
 public class UIController : BaseLoad
 {
     public const string MapScene = "MapPage";
+    public const string NextAppScene = "NextApp";
 
     public Transform uiCanvas;
     public ToolsPlate toolsPlate;
@@ -159,7 +160,7 @@ public class UIController : BaseLoad
 
     /// <summary>
     /// Ends the level once: after the delay it is marked for the map to complete, then the map
-    /// loads.
+    /// loads, or the next-app teaser after the last level.
     /// </summary>
     protected void delayLevelDone(float delay)
     {
@@ -173,7 +174,10 @@ public class UIController : BaseLoad
     {
         yield return new WaitForSeconds(delay);
         GameData.Instance.ToCompleteId = GameData.Instance.CurrentLevelId;
-        backToMap(true);
+        if (GameData.Instance.CurrentLevelId == GameData.Instance.MaxLevelNum)
+            MySceneManager.Instance.replaceSceneNoAds(NextAppScene);
+        else
+            backToMap(true);
     }
 
     protected void backToMap(bool showLoading)

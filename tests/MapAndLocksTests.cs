@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// Issue 6: the map and level progress, the locked-level overlay with the mini shop, the locked
-/// tool, replay and the next-app teaser.
+/// tool and replay.
 /// </summary>
 public class MapAndLocksTests : GameTest
 {
@@ -403,28 +403,5 @@ public class MapAndLocksTests : GameTest
         EngineHost.Run(1.5f);
         Assert.True(second.transform.Find("Lock(Clone)") == null);
         Assert.False(view.chooseContainer.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void NextAppTeaserTypesEachLineWithItsVoiceThenGoesBackToTheMap()
-    {
-        GameObject root = Node("NextApp");
-        root.SetActive(false);
-        NextAppControll teaser = Fill<NextAppControll>(root);
-        teaser.voices = Enumerable.Range(0, 5).Select(i => Resources.Load<AudioClip>("NextApp/voice" + i)).ToArray();
-        root.SetActive(true);
-
-        EngineHost.Run(0.5f);
-        string first = "Next on Cheerleader's Revenge.";
-        Assert.True(teaser.msg.text.Length > 0 && teaser.msg.text.Length < first.Length);
-        Assert.StartsWith(teaser.msg.text, first);
-        Assert.True(Played("NextApp/voice0"));
-        Assert.False(Played("NextApp/voice1"));
-        EngineHost.Run(1.5f);
-        Assert.Equal(first, teaser.msg.text);
-
-        Assert.True(EngineHost.RunUntil(() => teaser.msg.text.StartsWith("More drama"), 30f));
-        Assert.True(Played("NextApp/voice4"));
-        GoTo(UIController.MapScene, 15f);
     }
 }

@@ -8,9 +8,27 @@ using Xunit;
 
 public class MovieTheaterTests : GameTest
 {
+    NextAppControll m_teaser;
+
     public MovieTheaterTests()
     {
         Canvases();
+        EngineHost.RegisterScene(UIController.NextAppScene, () =>
+        {
+            GameObject root = Node("NextApp");
+            root.SetActive(false);
+            m_teaser = Fill<NextAppControll>(root);
+            m_teaser.voices = Enumerable.Range(0, 5).Select(i => Resources.Load<AudioClip>("NextApp/voice" + i)).ToArray();
+            root.SetActive(true);
+        });
+        EngineHost.RegisterScene(UIController.MapScene, () =>
+        {
+            GameObject map = Node("Map");
+            map.SetActive(false);
+            map.AddComponent<MapManager>();
+            Fill<MapUIController>(map).publicBtnListController = Fill<PublicBtnListController>(Node("publicBtnList", map.transform));
+            map.SetActive(true);
+        });
         Prefab<ToolsImageLoader>("SecondTool/DrinkTools", bar =>
         {
             for (int i = 0; i < 3; i++)
@@ -270,7 +288,7 @@ public class MovieTheaterTests : GameTest
     }
 
     [Fact]
-    public void CinemaRunsBookSnoringAndFiveTasksThenTheStoryAndEndsOnTheMap()
+    public void CinemaRunsBookSnoringAndFiveTasksThenTheStoryTheNextAppTeaserAndTheMap()
     {
         MovieTheaterController c = Enter();
         PlayAllTasks(c);
@@ -280,12 +298,26 @@ public class MovieTheaterTests : GameTest
         Assert.Equal(1f, c.storyAnimation.man.state.TimeScale);
         EngineHost.Run(30);
         Assert.Equal(0, GameData.Instance.ToCompleteId);
-        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == UIController.MapScene, 15));
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == UIController.NextAppScene, 15));
         Assert.Equal(5, GameData.Instance.ToCompleteId);
+
+        // The teaser types each line with its voice, then the map takes the completion.
+        string first = "Next on Cheerleader's Revenge.";
+        Assert.True(EngineHost.RunUntil(() => m_teaser.msg.text.Length > 0, 3));
+        Assert.StartsWith(m_teaser.msg.text, first);
+        Assert.True(m_teaser.msg.text.Length < first.Length);
+        Assert.Equal(1, Plays("NextApp/voice0"));
+        Assert.Equal(0, Plays("NextApp/voice1"));
+        Assert.True(EngineHost.RunUntil(() => m_teaser.msg.text.StartsWith("More drama"), 30));
+        Assert.Equal(1, Plays("NextApp/voice4"));
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == UIController.MapScene, 15));
+        EngineHost.Run(0.5f);
+        Assert.Equal(0, GameData.Instance.ToCompleteId);
+        Assert.Equal(1, PlayerPrefs.GetInt("GameData_LevelComplete_5"));
     }
 
     [Fact]
-    public void SkipCutsTheStoryAndTalkShortAndEndsOnTheMap()
+    public void SkipCutsTheStoryAndTalkShortAndEndsOnTheNextAppTeaser()
     {
         MovieTheaterController c = Enter();
         PlayAllTasks(c);
@@ -294,7 +326,7 @@ public class MovieTheaterTests : GameTest
         Press(c.btnSkip);
         Assert.Equal(0f, c.storyAnimation.man.state.TimeScale);
         Assert.True(TalkUIController.instance == null);
-        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == UIController.MapScene, 5));
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == UIController.NextAppScene, 5));
         Assert.Equal(5, GameData.Instance.ToCompleteId);
     }
 
