@@ -186,6 +186,7 @@ public class BaseTool : MonoBehaviour
     {
         if (OnFinished != null)
             OnFinished(this);
+        drag.offWhenDone = !drag.enabled;
         UIController controller = FindObjectOfType<UIController>();
         if (controller != null)
             controller.toolFinished(this);

@@ -5,8 +5,9 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Drags a tool with the pointer and hands begin, move, end and click to its BaseTool. A released
-/// tool goes back home; the return re-enables canDrag and raises OnTweenOverAction, and
-/// BackImmediate re-enables the drag.
+/// tool goes back home; the return re-enables canDrag and raises OnTweenOverAction. A drag switched
+/// off is usable again at once after BackImmediate, and once home after BackPosition, unless its
+/// tool switched it off when done.
 /// </summary>
 public class UGUIDrag : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
@@ -19,6 +20,8 @@ public class UGUIDrag : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, 
     public DragBackEffect backEffect = DragBackEffect.TweenPosition;
 
     public event Action<UGUIDrag> OnTweenOverAction;
+
+    internal bool offWhenDone;
 
     private const float BackTime = 0.3f;
 
@@ -112,6 +115,13 @@ public class UGUIDrag : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, 
     {
         if (m_isDragging)
             m_released = true;
+        // A switched-off drag never gets its end: none is left hanging.
+        if (!enabled && !offWhenDone)
+        {
+            enabled = true;
+            canDrag = false;
+            m_isDragging = false;
+        }
         restoreParent();
         if (m_backTween != null)
             m_backTween.Kill();

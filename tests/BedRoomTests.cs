@@ -260,6 +260,9 @@ public class BedRoomTests : GameTest
         EngineHost.Run(1f);
         Assert.Null(Bar());
 
+        // Closed before curling, the pop-up opens again from the lash tool.
+        Press(Open<EyeLashView>(m_level.eyelashTool, Lash).btnClose);
+        EngineHost.Run(1f);
         EyeLashView lashes = Open<EyeLashView>(m_level.eyelashTool, Lash, 1.6f);
         Drag(lashes.tool.gameObject, lashes.eyeShadowPaint.transform.position);
         EngineHost.Run(3.5f);

@@ -245,6 +245,10 @@ public class MovieTheaterTests : GameTest
         // The horn woke the sleeper only for a while.
         Assert.Equal("sleepping", n.aniSleepyMan.state.GetCurrent(0).Animation.name);
         Assert.True(Playing("Lv5/snoring"));
+        Drag(c.hornTool.gameObject, n.aniSleepyMan.transform.position);
+        EngineHost.Run(1.5f);
+        Assert.Equal("standby", n.aniSleepyMan.state.GetCurrent(0).Animation.name);
+        Assert.False(Playing("Lv5/snoring"));
 
         Sprite toolCup = c.drinkTool.tool_default_Image.sprite;
         Drag(c.drinkTool.gameObject, c.drink.transform.position);

@@ -317,6 +317,8 @@ public class WardRoomTests : GameTest
         Assert.Equal(3, Played("Lv1/inflate_air_pump_6"));
         Assert.False(c.hematomanometerContainer.gameObject.activeSelf);
         Assert.True(Ticked("pressure"));
+        EngineHost.Run(0.5f);
+        Assert.False(c.hematomanometerTool.drag.enabled);
     }
 
     T Open<T>(CollisionEnterTool tool) where T : PopView
