@@ -182,8 +182,6 @@ public class HomeAndShopTests : GameTest
     [Fact]
     public void ShopAnswersAPackAlreadyOwnedAndIgnoresTapsWhileAnAdIsOnScreen()
     {
-        // Without network the shop would answer "connect to internet"; the stand-in's network is
-        // always there and has no switch, so that answer is not tested.
         Canvases();
         UnlockManager.instance.isLevelsUnlocked = true;
         ShopController.ShowShop(GameObject.Find("TopCanvas").transform);
@@ -245,6 +243,38 @@ public class HomeAndShopTests : GameTest
             Messenger.RemoveListener("event_unlock_levels", onLevels);
             Messenger.RemoveListener("event_unlock_full", onFull);
         }
+    }
+
+    [Fact]
+    public void RestoreInTheShopBringsBackAPackWhoseSaveWasLost()
+    {
+        Canvases();
+        ShopController.ShowShop(GameObject.Find("TopCanvas").transform);
+        EngineHost.Run(1f);
+        ShopController shop = Shown<ShopController>();
+        Press(shop.btnLevels);
+        PluginManager.Instance.DeliverPurchase(AppConfigs.Iapid_Levels);
+        UnlockManager.instance.isLevelsUnlocked = false;
+
+        Press(shop.btnRestore);
+        Assert.True(UnlockManager.instance.isLevelsUnlocked);
+        Assert.Equal(1, PlayerPrefs.GetInt(AppConfigs.Iapid_Levels));
+        Assert.False(UnlockManager.instance.isFullUnlocked);
+    }
+
+    [Fact]
+    public void WithTheNetworkDownTheShopAsksToConnectAndAsksTheStoreNothing()
+    {
+        Canvases();
+        PluginManager.SetNetwork(false);
+        ShopController.ShowShop(GameObject.Find("TopCanvas").transform);
+        EngineHost.Run(1f);
+        ShopController shop = Shown<ShopController>();
+
+        Press(shop.btnLevels);
+        Press(shop.btnRestore);
+        Assert.Null(GameObject.Find("TopCanvas/BlockLayer"));
+        Assert.Equal(new[] { "Please connect to internet and try again!", "Please connect to internet and try again!" }, PluginManager.Instance.internalSDk.Alerts);
     }
 
     [Fact]

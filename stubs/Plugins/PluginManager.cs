@@ -1,6 +1,7 @@
 // Stand-in for the ad, billing and native SDK bridge: PluginManager, AdType and SkuType; answers unpaid.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public enum AdType
@@ -38,7 +39,7 @@ public class PluginManager : MonoBehaviour
 
     public static bool netAvailable
     {
-        get { return true; }
+        get { return !Instance.m_NetworkDown; }
     }
 
     public InternalSdk internalSDk = new InternalSdk();
@@ -56,6 +57,8 @@ public class PluginManager : MonoBehaviour
     public event Action OnEndIapEvent;
 
     private bool m_RewardNextAd;
+    private bool m_NetworkDown;
+    private readonly List<string> m_Delivered = new List<string>();
 
     public void AddNetworkCheckCallBack(Action<string> callback)
     {
@@ -65,7 +68,7 @@ public class PluginManager : MonoBehaviour
     IEnumerator CallNextFrame(Action<string> callback)
     {
         yield return null;
-        callback("connected");
+        callback(netAvailable ? "connected" : "disconnected");
     }
 
     public void QuitGame()
@@ -125,15 +128,20 @@ public class PluginManager : MonoBehaviour
     {
         if (OnRestoreQuerySuccessEvent != null)
         {
-            OnRestoreQuerySuccessEvent(new string[0]);
+            OnRestoreQuerySuccessEvent(m_Delivered.ToArray());
         }
     }
 
     // ---- Test controls of the stand-in: called by tests only, never by src. ----
 
-    // Raises the store's purchase-success event for sku, as a real purchase would.
+    // Raises the store's purchase-success event for sku, as a real purchase would; restore then
+    // reports it.
     public void DeliverPurchase(string sku)
     {
+        if (!m_Delivered.Contains(sku))
+        {
+            m_Delivered.Add(sku);
+        }
         if (OnPurchaseSuccessEvent != null)
         {
             OnPurchaseSuccessEvent(sku);
@@ -144,6 +152,12 @@ public class PluginManager : MonoBehaviour
     public void RewardNextAd()
     {
         m_RewardNextAd = true;
+    }
+
+    // Takes the network down or brings it back up; it is up again after EngineHost.Reset.
+    public static void SetNetwork(bool up)
+    {
+        Instance.m_NetworkDown = !up;
     }
 
     // ---- end of test controls ----
