@@ -236,8 +236,6 @@ public class DiningRoomController : UIController
         o2.transform.SetParent(uiCanvas, false);
         var tablewareView = o2.transform.GetComponent<JuiceView>();
 
-        // This fades out the tableware sprite, not the juice cup.
-        tableware.color = new Color(1, 1, 1, 0);
         tablewareView.OnSuccess += delegate (Color color)
         {
             juiceCup.SetActive(true);

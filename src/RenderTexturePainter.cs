@@ -64,16 +64,6 @@ public class RenderTexturePainter : MonoBehaviour
         }
     }
 
-    public Color GetPixel(Vector3 worldPos)
-    {
-        Vector2 uv = ToUV(worldPos, GetArea());
-        if (uv.x < 0 || uv.x >= 1 || uv.y < 0 || uv.y >= 1)
-        {
-            return Color.clear;
-        }
-        return pixels[(int)(uv.y * GridSize) * GridSize + (int)(uv.x * GridSize)];
-    }
-
     public void ResetCanvas()
     {
         if (!isInited)

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class StoryPageController : MonoBehaviour, IPage
 {
-    static readonly string[] s_narration = new string[]
+    static readonly string[] m_narration = new string[]
     {
         SoundConfig.Sound_Previously,
         SoundConfig.Sound_Story1,
@@ -48,6 +48,6 @@ public class StoryPageController : MonoBehaviour, IPage
             pages[i].SetActive(i == index);
         }
         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_Book);
-        m_voice = AudioManager.Instance.PlayMusic(s_narration[index], 1, false);
+        m_voice = AudioManager.Instance.PlayMusic(m_narration[index], 1, false);
     }
 }

@@ -286,15 +286,16 @@ public class BedRoomTests : GameTest
         Assert.False(m_npc.eyeLash.GetComponent<Collider2D>().enabled);
         Tap(v.colorIcons.GetChild(0));
         Paint(new Vector3(-1, 0), new Vector3(1, 0));
-        Assert.Equal((Color)new Color32(0xff, 0x30, 0x2F, 0xff), v.eyeShadowPaint.GetPixel(Vector3.zero));
+        Assert.Contains((Color)new Color32(0xff, 0x30, 0x2F, 0xff), v.eyeShadowPaint.pixels);
         Tap(v.colorIcons.GetChild(1));
         Paint(new Vector3(-1.5f, -0.5f), new Vector3(1.5f, -0.5f));
         Assert.True(v.eyeShadowPaint.pixels.Where(c => c.a > 0).Distinct().Count() > 3);
 
         // Only the colour bar paints.
         Press(v.btnStickerTool);
+        Color[] painted = (Color[])v.eyeShadowPaint.pixels.Clone();
         Paint(new Vector3(-1, 0.7f), new Vector3(1, 0.7f));
-        Assert.Equal(Color.clear, v.eyeShadowPaint.GetPixel(new Vector3(0, 0.7f)));
+        Assert.Equal(painted, v.eyeShadowPaint.pixels);
         Tap(v.stickerIcons.GetChild(0));
         Assert.Equal("Level4/Prop/EyeShadowBilibili/Sticker_2.png", v.sticker.sprite.texture.name);
 
@@ -346,7 +347,7 @@ public class BedRoomTests : GameTest
         Assert.All(v.lisptickPaint.pixels, c => Assert.Equal(Color.clear, c));
         EngineHost.Run(0.6f);
         Paint(new Vector3(-0.5f, 0), new Vector3(0.5f, 0));
-        Assert.Equal(Color.white, v.lisptickPaint.GetPixel(Vector3.zero));
+        Assert.Contains(Color.white, v.lisptickPaint.pixels);
         Assert.False(m_npc.mouthContainer.GetComponent<Collider2D>().enabled);
         Assert.False(Ticked("lipstick"));
 

@@ -270,6 +270,13 @@ public class DiningRoomTests : GameTest
         Assert.True(Ticked(m_level.flowerTool));
         Assert.Equal(0, m_level.secondTools.transform.childCount);
 
+        Drag(m_level.tablewareTool.gameObject, m_level.tableware.transform.position);
+        EngineHost.Run(1f);
+        Choose(Object.FindObjectOfType<TablewareView>(), 0);
+        PlaceAll(Object.FindObjectOfType<TablewareView>());
+        EngineHost.Run(2.5f);
+        Assert.True(Ticked(m_level.tablewareTool));
+
         Click(m_level.emptyBottleTool.gameObject);
         EngineHost.Run(1.5f);
         Color juice = MixJuice(Object.FindObjectOfType<JuiceView>());
@@ -280,13 +287,8 @@ public class DiningRoomTests : GameTest
         Same(juice, m_level.cupJuice.color);
         Assert.True(m_level.emptyBottleTool.gameObject.activeSelf);
         Assert.True(Ticked(m_level.emptyBottleTool));
-
-        Drag(m_level.tablewareTool.gameObject, m_level.tableware.transform.position);
-        EngineHost.Run(1f);
-        Choose(Object.FindObjectOfType<TablewareView>(), 0);
-        PlaceAll(Object.FindObjectOfType<TablewareView>());
-        EngineHost.Run(2.5f);
-        Assert.True(Ticked(m_level.tablewareTool));
+        // The table set before the juice stays shown.
+        Assert.Equal(1f, m_level.tableware.color.a, 2);
         Assert.Equal(5, Sources().Sum(a => a.m_playLog.Count(c => c.name == "pencil")));
 
         EngineHost.Run(3f);

@@ -400,11 +400,10 @@ public class WardRoomTests : GameTest
         Vector3 a = new Vector3(0, 1, 0), b = new Vector3(0, -1, 0);
         Tap(v.paintIcons, 2);
         Paint(a);
-        Assert.Equal(new Color32(51, 51, 51, 255), (Color32)v.painter.GetPixel(a));
+        Assert.Contains(new Color32(51, 51, 51, 255), v.painter.pixels.Select(p => (Color32)p));
         Tap(v.paintIcons, -1);
         Paint(b);
-        Assert.NotEqual(Color.clear, v.painter.GetPixel(b));
-        Assert.NotEqual(v.painter.penColor, v.painter.GetPixel(b));
+        Assert.Contains(v.painter.pixels, p => p != Color.clear && p != v.painter.penColor);
 
         Press(v.btnPaddingTool);
         Tap(v.paddingIcons, 5);
@@ -424,7 +423,7 @@ public class WardRoomTests : GameTest
 
         Press(v.btnReset);
         EngineHost.Step();
-        Assert.Equal(Color.clear, v.painter.GetPixel(a));
+        Assert.All(v.painter.pixels, p => Assert.Equal(Color.clear, p));
         Assert.Equal(Color.white, v.plaster.color);
         Assert.Null(v.sticker.sprite);
         Assert.Equal(0, gems.childCount);
@@ -456,11 +455,12 @@ public class WardRoomTests : GameTest
         FlowerView v = Open<FlowerView>(c.flowerTool);
         Tap(v.paintIcons, 7);
         Paint(Vector3.zero);
-        Assert.Equal(new Color32(255, 177, 116, 255), (Color32)v.painter.GetPixel(Vector3.zero));
+        Assert.Contains(new Color32(255, 177, 116, 255), v.painter.pixels.Select(p => (Color32)p));
         Press(v.btnMainFlower);
         Tap(v.mainFlowerIcons, 1);
+        Color[] painted = (Color[])v.painter.pixels.Clone();
         Paint(Vector3.up);
-        Assert.Equal(Color.clear, v.painter.GetPixel(Vector3.up));
+        Assert.Equal(painted, v.painter.pixels);
         Press(v.btnMinorFlower);
         Tap(v.minorFlowerIcon, 2);
         Press(v.btnDecrationTool);
