@@ -115,7 +115,8 @@ public class UGUIDrag : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, 
     {
         if (m_isDragging)
             m_released = true;
-        // A switched-off drag never gets its end: none is left hanging.
+        // A drag switched off for the tool's work is usable again once home; its end never came,
+        // so none is left hanging.
         if (!enabled && !offWhenDone)
         {
             enabled = true;
