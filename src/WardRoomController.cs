@@ -196,6 +196,7 @@ public class WardRoomController : UIController
         // Slides the plate from its hidden spot to x = 0. The listener is added only now, so the
         // bandage cannot be used before the X-ray succeeds.
         plate.transform.DOMoveX(0, 1).SetEase(Ease.InBack);
+        plasterBandageTool.onHover.RemoveListener(OnPlasterBandageHover);
         plasterBandageTool.onHover.AddListener(OnPlasterBandageHover);
     }
 

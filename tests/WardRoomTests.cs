@@ -285,21 +285,24 @@ public class WardRoomTests : GameTest
         Assert.True(Ticked("swab"));
     }
 
-    // The X-ray held over the leg, then the bandage from the plate: the cast pop-up opens.
-    PlasterView XRay()
+    // The X-ray held over the leg (and used again if asked), then the bandage from the plate: one cast pop-up opens.
+    PlasterView XRay(int uses = 1)
     {
-        Hold(c.xrayTool, leg.transform.position);
-        EngineHost.Run(1f);
-        Assert.Equal(1f, c.xrayTool.mask.maskSize.width, 3);
-        EngineHost.Run(2.5f);
-        Release(c.xrayTool);
-        Assert.Equal(0f, c.xrayTool.mask.maskSize.width, 3);
-        EngineHost.Run(1.2f);
+        for (int i = 0; i < uses; i++)
+        {
+            Hold(c.xrayTool, leg.transform.position);
+            EngineHost.Run(1f);
+            Assert.Equal(1f, c.xrayTool.mask.maskSize.width, 3);
+            EngineHost.Run(2.5f);
+            Release(c.xrayTool);
+            Assert.Equal(0f, c.xrayTool.mask.maskSize.width, 3);
+            EngineHost.Run(1.2f);
+        }
         Assert.Equal(0f, c.plate.position.x, 3);
         Drag(c.plasterBandageTool.gameObject, leg.transform.position);
         EngineHost.Run(1.7f);
         Assert.False(Ticked("xray"));
-        return Object.FindObjectOfType<PlasterView>();
+        return Assert.Single(Object.FindObjectsOfType<PlasterView>());
     }
 
     // Three pump presses, each a partial inflation; a press while the pump is busy is lost.
@@ -364,7 +367,7 @@ public class WardRoomTests : GameTest
         Press(Open<FlowerView>(c.flowerTool).btnClose);
         Assert.True(Ticked("flower"));
         Blend(Open<MilkShakeView>(c.milkshakeTool));
-        Press(XRay().btnClose);
+        Press(XRay(2).btnClose);
         Assert.True(Ticked("xray"));
         Assert.Equal(5, Played("UI/pencil"));
 
