@@ -74,6 +74,7 @@ public class Plate : MonoBehaviour
     private float plateWidth = 0;
     private float desinationX;
     private float hideX;
+    private Sequence m_showSequence;
     void Start()
     {
         SpriteRenderer spriteRender = this.gameObject.GetComponent<SpriteRenderer>();
@@ -108,13 +109,13 @@ public class Plate : MonoBehaviour
         // Leftovers from a hide that did not finish are cleared here, because hide clears only on
         // completion.
         this.removePlateContents();
-        float r = 0.4f;
+        float r = plateType == PlateType.Left ? 0.4f : -0.4f;
         // Kills a running hide tween so it cannot fight the new slide or later clear the fresh
         // contents.
         transform.DOKill();
 
-        Sequence showSequece = DOTween.Sequence(); ;
-        // Slide in, overshoot by r (0.4) and settle back, giving a small bounce of 0.8 seconds in
+        Sequence showSequece = m_showSequence = DOTween.Sequence(); ;
+        // Slide in, overshoot inward by 0.4 and settle back, giving a small bounce of 0.8 seconds in
         // total.
         showSequece.Append(transform.DOMoveX(desinationX , 0.5f).SetEase(Ease.InSine));
         showSequece.Append(transform.DOMoveX(desinationX + r , 0.2f));
@@ -136,6 +137,8 @@ public class Plate : MonoBehaviour
             return;
         }
         m_isShowing = false;
+        // A show still sliding in is killed so it cannot fight the slide-out.
+        m_showSequence.Kill();
         // Contents are removed only after the slide-out ends, so they stay visible while leaving.
         transform.DOMoveX(hideX, 1).OnComplete(delegate () {
             this.removePlateContents();
@@ -202,11 +205,11 @@ public class Plate : MonoBehaviour
                 place.transform.DOMove(position, 0.5f).OnComplete(delegate ()
                 {
                     m_startRotate = false;
-                    m_currentSprite.localEulerAngles = Vector3.zero;
+                    place.transform.localEulerAngles = Vector3.zero;
 					m_currentSprite = null;
-                    if (OnSetSpriteEnd != null)
+                    if (setEnd != null)
                     {
-                        OnSetSpriteEnd();
+                        setEnd();
                     }
                 });
             }

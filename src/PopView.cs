@@ -41,6 +41,9 @@ public class PopView : BaseLoad
 			return;
 		}
 		m_isShow = true;
+		if (content == null) {
+			content = this.transform;
+		}
 		// Grows from startPos at the content's own depth back to where the content was placed,
 		// keeping the scene position as the target.
 		Vector3 tempPosFrom = startPos;
@@ -64,9 +67,6 @@ public class PopView : BaseLoad
 
 	private void onShow(Vector3 startPos, Vector3 endPosition)
 	{
-		if (content == null) {
-			content = this.transform;
-		}
 		if (OnShow != null) {
 			OnShow ();
 		}

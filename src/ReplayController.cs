@@ -31,8 +31,11 @@ public class ReplayController : MonoBehaviour
         }
     }
 
+    private Sequence m_pulse;
     public void showReplayBtn()
     {
+        // The pulse of an earlier showing is killed, so only one ever runs.
+        m_pulse.Kill();
         gameObject.SetActive(true);
         Vector3 p = transform.position;
         // Start at the screen's bottom-centre height so the tween below slides the button up into
@@ -41,13 +44,12 @@ public class ReplayController : MonoBehaviour
         transform.position = p;
         transform.DOLocalMoveY(0f, 0.5f).OnComplete(() =>
         {
-            Sequence seq = DOTween.Sequence();
+            Sequence seq = m_pulse = DOTween.Sequence();
             Tweener tweenIn = transform.DOScale(Vector3.one * 1.1f, 0.3f);
             Tweener tweenOut = transform.DOScale(Vector3.one, 0.3f);
             seq.Append(tweenIn);
             seq.Append(tweenOut);
-            // -1 loops the grow/shrink pulse forever; nothing here kills it, so it keeps running
-            // while the object is hidden and shown again.
+            // -1 loops the grow/shrink pulse forever, until the next showing kills it.
             seq.SetLoops(-1);
         });
     }

@@ -253,12 +253,13 @@ public class TalkUIController : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("UI/button", 1, 0);
         btnNext.DOKill();
         btnNext.gameObject.SetActive(false);
-        // Handlers run once and are then dropped. Clearing instance lets the next Create build a
-        // fresh box.
-        if (onNext != null) onNext();
+        // Handlers run once and are then dropped. Instance is cleared first, so a handler's Create
+        // builds a fresh box.
+        System.Action next = onNext;
         onNext = null;
         instance = null;
         Destroy(gameObject);
+        if (next != null) next();
     }
 
     /// <summary>

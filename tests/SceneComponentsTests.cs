@@ -254,11 +254,15 @@ public class SceneComponentsTests : GameTest
         Assert.True(dropping.position.y > 0.1f);
         Assert.NotEqual(0f, dropping.localEulerAngles.z);
         Assert.Equal(1, placed);
-        EngineHost.Run(0.35f);
+        // A second drop before the first lands: each calls its own callback once.
+        int thirdPlaced = 0;
+        plate.setSpriteInPlate(sprites[2], () => thirdPlaced++);
+        EngineHost.Run(0.6f);
+        Assert.Equal(2, placed);
+        Assert.Equal(1, thirdPlaced);
         plate.showSetSpriteEffect = false;
-        plate.setSpriteInPlate(sprites[2], () => placed++);
         plate.setSpriteInPlate(sprites[3], () => placed++);
-        Assert.Equal(3, placed);
+        Assert.Equal(2, placed);
         Assert.Equal(3, plate.spritesLayer.childCount);
         for (int i = 0; i < 3; i++)
         {
@@ -277,6 +281,15 @@ public class SceneComponentsTests : GameTest
         EngineHost.Run(0.6f);
         Near(-7.12f, go.transform.position.x);
         Assert.Equal(0, plate.spritesLayer.childCount);
+
+        // Hidden while still sliding in: the slide-in stops and never ends the show.
+        plate.showPlate();
+        EngineHost.Run(0.3f);
+        plate.hidePlate();
+        EngineHost.Run(1.1f);
+        Near(-7.12f, go.transform.position.x);
+        Assert.False(plate.isShowEnd);
+        Assert.Equal(1, showEnds);
     }
 
     [Fact]
@@ -361,7 +374,11 @@ public class SceneComponentsTests : GameTest
         Assert.Equal("Bye!", talk.leftText.text);
         Assert.Equal(2, ends);
         int nexts = 0;
-        talk.onNext += () => nexts++;
+        talk.onNext += () =>
+        {
+            nexts++;
+            TalkUIController.Create().ShowRight("And then?", null);
+        };
         talk.btnNext.gameObject.AddComponent<Button>().onClick.AddListener(talk.OnClickNext);
         talk.ShowNextBtn();
         EngineHost.Run(0.6f);
@@ -369,7 +386,7 @@ public class SceneComponentsTests : GameTest
         Assert.Equal(1, nexts);
         Assert.True(Played("button"));
         Assert.True(talk == null);
-        Assert.True(TalkUIController.instance == null);
+        Assert.Equal("And then?", TalkUIController.instance.rightText.text);
     }
 
     [Fact]
@@ -396,5 +413,35 @@ public class SceneComponentsTests : GameTest
         Assert.Equal(0, ends);
         Assert.True(TalkUIController.instance == null);
         Assert.False(Played("evelyn1"));
+    }
+
+    [Fact]
+    public void APopViewWithNoContentGrowsItselfFromTheStartPoint()
+    {
+        PopView view = Node("Pop", null, new Vector3(1, 1, 0)).AddComponent<PopView>();
+        int ends = 0;
+        view.OnShowEnd += () => ends++;
+        view.show(new Vector3(-2, 0, 0));
+        Assert.Equal(new Vector3(-2, 0, 0), view.transform.position);
+        EngineHost.Run(0.6f);
+        Assert.Equal(1, ends);
+        Assert.Equal(new Vector3(1, 1, 0), view.transform.position);
+        Assert.Equal(Vector3.one, view.transform.localScale);
+    }
+
+    [Fact]
+    public void ReplayButtonShownAgainPulsesOnce()
+    {
+        ReplayController replay = Node("Replay").AddComponent<ReplayController>();
+        for (int i = 0; i < 3; i++)
+        {
+            replay.showReplayBtn();
+            EngineHost.Run(1f);
+            Press(replay.gameObject);
+            Assert.False(replay.gameObject.activeSelf);
+        }
+        replay.showReplayBtn();
+        EngineHost.Run(1f);
+        Assert.Equal(1, DG.Tweening.DOTween.KillAll());
     }
 }
