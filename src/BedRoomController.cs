@@ -518,7 +518,7 @@ public class BedRoomController : UIController
         toolsPlate.PopTools();
         secondTools.hideTools(0);
 
-        var cols = blusherTool.GetComponentsInChildren<Collider2D>();
+        var cols = eyelashTool.GetComponentsInChildren<Collider2D>();
         foreach (var col in cols) { col.enabled = true; }
 
         StartCoroutine(delayFinish(eyelashTool, 1));

@@ -149,12 +149,12 @@ public class BedRoomNPC : MonoBehaviour
     const string m_diamondPath = "Level4/Prop/LipGlossdiamond/tiezhi_";
     public void SetEyeStyle(EyeStyleView esv)
     {
-        // Each painter calls Init only when its isInited flag is set.
-        if (leftEyeShadowPaint.isInited)
+        // Each painter calls Init only when it is not yet initialised.
+        if (!leftEyeShadowPaint.isInited)
         {
             leftEyeShadowPaint.Init();
         }
-        if (rightEyeShadowPaint.isInited)
+        if (!rightEyeShadowPaint.isInited)
         {
             rightEyeShadowPaint.Init();
         }
@@ -262,7 +262,7 @@ public class BedRoomNPC : MonoBehaviour
 
     public void SetMouth(LipGlossView lgv)
     {
-        if (lisptickPaint.isInited)
+        if (!lisptickPaint.isInited)
         {
             lisptickPaint.Init();
         }
@@ -298,9 +298,14 @@ public class BedRoomNPC : MonoBehaviour
         {
             var holder = lgv.mouthContainer.Find("Diamonds");
 
-            // Unlike the eye shadow, the collider and drag removal is applied to the panel's own
-            // diamonds before they are cloned, so the clone is copied without them.
-            var srs = holder.GetComponentsInChildren<SpriteRenderer>();
+            m_mouthdiamonds = Instantiate<Transform>(holder);
+            m_mouthdiamonds.parent = mouthContainer;
+            m_mouthdiamonds.localScale = Vector3.one;
+            m_mouthdiamonds.localPosition = Vector3.zero;
+
+            // As for the eye shadow, the collider and drag removal is applied to the clone, so the
+            // panel's own diamonds keep them.
+            var srs = m_mouthdiamonds.GetComponentsInChildren<SpriteRenderer>();
             foreach (var sr in srs)
             {
                 sr.sortingLayerName = "Prop";
@@ -308,12 +313,6 @@ public class BedRoomNPC : MonoBehaviour
                 DestroyImmediate(sr.GetComponent<Collider2D>());
                 DestroyImmediate(sr.GetComponent<SpriteDrag>());
             }
-
-
-            m_mouthdiamonds = Instantiate<Transform>(holder);
-            m_mouthdiamonds.parent = mouthContainer;
-            m_mouthdiamonds.localScale = Vector3.one;
-            m_mouthdiamonds.localPosition = Vector3.zero;
         }
     }
     #endregion

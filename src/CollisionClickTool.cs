@@ -43,12 +43,10 @@ public class CollisionClickTool : CollisionTriggerTool
 
 
             Sequence seq1 = DOTween.Sequence();
-            // The Y targets are scaled from localScale.x, so a tool whose X and Y scales differ
-            // ends up with Y equal to its X scale.
-            seq1.Append(transform.DOScaleY(localScale.x * 1.25f, 0.1f));
-            seq1.Append(transform.DOScaleY(localScale.x * 0.7f, 0.1f));
-            seq1.Append(transform.DOScaleY(localScale.x * 1.1f, 0.1f));
-            seq1.Append(transform.DOScaleY(localScale.x * 1f, 0.05f));
+            seq1.Append(transform.DOScaleY(localScale.y * 1.25f, 0.1f));
+            seq1.Append(transform.DOScaleY(localScale.y * 0.7f, 0.1f));
+            seq1.Append(transform.DOScaleY(localScale.y * 1.1f, 0.1f));
+            seq1.Append(transform.DOScaleY(localScale.y * 1f, 0.05f));
             seq1.Play();
         }
         else

@@ -27,6 +27,7 @@ public class EyeLashView : PopView
 
     #region Private Member
     private FingerTips m_finger;
+    private bool m_isFinished;
     #endregion
 
     #region Private Property
@@ -84,6 +85,7 @@ public class EyeLashView : PopView
     /// </summary>
     IEnumerator Finish()
     {
+        m_isFinished = true;
         // On close the popup raises EyeLashFinished and then destroys itself.
         OnCloseEnd += () =>
             {
@@ -103,6 +105,13 @@ public class EyeLashView : PopView
     }
     void Close()
     {
+        // Once the lashes are done, closing only hides the popup early and Finish's handler
+        // raises EyeLashFinished.
+        if (m_isFinished)
+        {
+            hide();
+            return;
+        }
         if (m_finger != null)
         {
             Destroy(m_finger.gameObject);
@@ -137,7 +146,7 @@ public class EyeLashView : PopView
 
     void SetEyeStyle(BedRoomNPC.EyeShadowMsg esm)
     {
-        if (eyeShadowPaint.isInited)
+        if (!eyeShadowPaint.isInited)
         {
             eyeShadowPaint.Init();
         }

@@ -36,6 +36,7 @@ public class PopcornView : PopView
     /// unlocks next.
     /// </summary>
     private int m_finishTip;
+    private bool m_isFinished;
 
     private const int TipCount = 3;
 
@@ -75,6 +76,7 @@ public class PopcornView : PopView
 
     IEnumerator Finish()
     {
+        m_isFinished = true;
         // The finished event and the destroy run only after the hide animation ends, so listeners
         // never see a half-closed view.
         this.OnCloseEnd += delegate () {
@@ -98,6 +100,13 @@ public class PopcornView : PopView
 
     private void Close()
     {
+        // Once the popcorn is done, closing only hides the view early and Finish's handler raises
+        // PopcornFinished.
+        if (m_isFinished)
+        {
+            this.hide();
+            return;
+        }
         // Stops every pending lid, pour and finish step, so Finish can no longer run and only
         // PopcornUnfinished is raised.
         StopAllCoroutines();

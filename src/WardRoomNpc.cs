@@ -89,7 +89,7 @@ public class WardRoomNpc : MonoBehaviour
         // Deferred to the end of the frame, after SetPlaster has activated the container.
         yield return new WaitForEndOfFrame();
 
-        if (plasterPaint.isInited)
+        if (!plasterPaint.isInited)
         {
             plasterPaint.Init();
         }
@@ -191,7 +191,7 @@ public class WardRoomNpc : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
 
-        if (flowerPaint.isInited)
+        if (!flowerPaint.isInited)
         {
             flowerPaint.Init();
         }

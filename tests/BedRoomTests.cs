@@ -49,7 +49,7 @@ public class BedRoomTests : GameTest
             Prefab<ToolsImageLoader>(bar, l =>
             {
                 Sample(l.transform, 0);
-                Sample(l.transform, 1);
+                Sample(l.transform, 1).transform.localScale = new Vector3(1, 2, 1);
             });
         }
         foreach (string art in new[] { "Blusher_Face/blusher_face_1", "EyeLashes/eyelash_1", "EyeShadowBilibili/Sticker_2" })
@@ -253,6 +253,7 @@ public class BedRoomTests : GameTest
         BuyToolsPack();
         Tap(bar.GetComponentsInChildren<CollisionClickTool>()[1]);
         Assert.Equal("Level4/Prop/Blusher_Face/blusher_face_1.png", m_npc.blusherContainer.sprite.texture.name);
+        Assert.Equal(new Vector3(1, 2, 1), bar.GetComponentsInChildren<CollisionClickTool>()[1].transform.localScale);
         Press(bar.selectBtn);
         Assert.False(Ticked("blusher"));
         EngineHost.Run(1.1f);
@@ -264,8 +265,15 @@ public class BedRoomTests : GameTest
         Press(Open<EyeLashView>(m_level.eyelashTool, Lash).btnClose);
         EngineHost.Run(1f);
         EyeLashView lashes = Open<EyeLashView>(m_level.eyelashTool, Lash, 1.6f);
+        int unfinished = 0;
+        lashes.EyeLashUnfinished += () => unfinished++;
         Drag(lashes.tool.gameObject, lashes.eyeShadowPaint.transform.position);
-        EngineHost.Run(3.5f);
+        // Closed while the curled lashes are on show: it closes at once, as finished.
+        EngineHost.Run(1f);
+        Press(lashes.btnClose);
+        EngineHost.Run(1f);
+        Assert.True(lashes == null);
+        Assert.Equal(0, unfinished);
         Tap(Bar().GetComponentsInChildren<CollisionClickTool>()[1]);
         Press(Bar().GetComponent<ToolsImageLoader>().selectBtn);
         Assert.Equal(new[] { true, true, true, true }, new[] { "comb", "eyeShadow", "lipstick", "blusher" }.Select(Ticked));
@@ -360,6 +368,7 @@ public class BedRoomTests : GameTest
         Transform copy = m_npc.mouthContainer.Find("Diamonds(Clone)");
         Assert.Equal("Prop", copy.GetChild(0).GetComponent<SpriteRenderer>().sortingLayerName);
         Assert.Null(copy.GetChild(0).GetComponent<SpriteDrag>());
+        Assert.NotNull(v.mouthContainer.Find("Diamonds").GetChild(0).GetComponent<Collider2D>());
         EngineHost.Run(1f);
         Assert.Null(m_level.uiCanvas.GetComponentInChildren<LipGlossView>());
     }

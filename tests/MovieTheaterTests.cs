@@ -363,7 +363,10 @@ public class MovieTheaterTests : GameTest
         Assert.Contains("CloseLid", v.machine.m_triggerLog);
         Assert.True(v.popcornParticle.isPlaying);
         Assert.Equal(0, finished);
-        EngineHost.Run(6);
+        // Closed while the finished popcorn is on show: it closes at once, as finished.
+        EngineHost.Run(2.5f);
+        Press(v.btnClose);
+        EngineHost.Run(1);
         Assert.Equal(1, finished);
         Assert.Equal(0, unfinished);
         Assert.True(v == null);
