@@ -101,6 +101,9 @@ public class PurchaseController : SoundView
         // Handlers are added on enable and removed on disable, keeping each subscription balanced
         // while the object is active.
         PluginManager.Instance.OnPurchaseSuccessEvent += OnPurchaseSuccess;
+        PluginManager.Instance.OnPurchaseFailedEvent += OnPurchaseFailed;
+        PluginManager.Instance.OnPurchaseCancelledEvent += OnPurchaseCancelled;
+        PluginManager.Instance.OnRestoreFailedEvent += OnRestoreFailed;
         PluginManager.Instance.OnRestoreQuerySuccessEvent += OnRestoreQuerySuccess;
         PluginManager.Instance.OnRestoreSuccessEvent += OnRestoreSuccess;
         PluginManager.Instance.OnStartIapEvent += OnProductRequestBegin;
@@ -109,6 +112,9 @@ public class PurchaseController : SoundView
     void OnDisable()
     {
         PluginManager.Instance.OnPurchaseSuccessEvent -= OnPurchaseSuccess;
+        PluginManager.Instance.OnPurchaseFailedEvent -= OnPurchaseFailed;
+        PluginManager.Instance.OnPurchaseCancelledEvent -= OnPurchaseCancelled;
+        PluginManager.Instance.OnRestoreFailedEvent -= OnRestoreFailed;
         PluginManager.Instance.OnRestoreQuerySuccessEvent -= OnRestoreQuerySuccess;
         PluginManager.Instance.OnRestoreSuccessEvent -= OnRestoreSuccess;
         PluginManager.Instance.OnStartIapEvent -= OnProductRequestBegin;

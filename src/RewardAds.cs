@@ -46,6 +46,7 @@ public class RewardAds : MonoBehaviour
     void OnEnable()
     {
         PluginManager.Instance.OnAdsRewardHandler += OnAdsRewardHandler;
+        PluginManager.Instance.OnAdsFailedHandler += OnAdsFailedHandler;
         PluginManager.Instance.OnAdsShowHandler += OnAdsShow;
         PluginManager.Instance.OnAdsRemoveHandler += OnAdsRemove;
     }
@@ -53,6 +54,7 @@ public class RewardAds : MonoBehaviour
     void OnDisable()
     {
         PluginManager.Instance.OnAdsRewardHandler -= OnAdsRewardHandler;
+        PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
         PluginManager.Instance.OnAdsShowHandler -= OnAdsShow;
         PluginManager.Instance.OnAdsRemoveHandler -= OnAdsRemove;
     }

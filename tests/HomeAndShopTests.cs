@@ -171,7 +171,21 @@ public class HomeAndShopTests : GameTest
         Assert.False(UnlockManager.instance.isFullUnlocked || UnlockManager.instance.isToolsUnlocked
             || UnlockManager.instance.isLevelsUnlocked || UnlockManager.instance.isAdsUnlocked);
         Assert.False(PluginManager.Instance.IsAdRemovedByIAP);
-        Assert.Empty(PluginManager.Instance.internalSDk.Alerts);
+        var alerts = PluginManager.Instance.internalSDk.Alerts;
+        Assert.Empty(alerts);
+
+        // A cancelled or failed purchase and a failed restore are each told to the player.
+        PluginManager.Instance.FailNextRequest(true);
+        Press(shop.btnLevels);
+        PluginManager.Instance.FailNextRequest(false);
+        Press(shop.btnTools);
+        PluginManager.Instance.FailNextRequest(false);
+        Press(shop.btnRestore);
+        Assert.Equal(3, alerts.Count);
+        Assert.StartsWith("Your purchase was canceled.", alerts[0]);
+        Assert.Equal("Purchase failed.", alerts[1]);
+        Assert.StartsWith("We have detected a problem restoring your purchases.", alerts[2]);
+        EngineHost.Run(2.5f);
 
         Press(shop.btnClose);
         EngineHost.Run(0.5f);

@@ -311,6 +311,14 @@ public class MapAndLocksTests : GameTest
         Assert.False(PlayerPrefs.HasKey("MovieTheater"));
         Assert.True(shop != null);
 
+        // An ad that is ready but fails to show gives nothing and lets the player try again.
+        PluginManager.Instance.FailNextAd();
+        Press(shop.btnGetFree);
+        EngineHost.Run(1f);
+        Assert.True(RewardAds.instance == null);
+        Assert.NotNull(SceneLockedController.Instance);
+        Assert.False(PlayerPrefs.HasKey("MovieTheater"));
+
         PluginManager.Instance.RewardNextAd();
         Press(shop.btnGetFree);
         EngineHost.Run(1f);

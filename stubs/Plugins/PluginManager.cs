@@ -49,14 +49,21 @@ public class PluginManager : MonoBehaviour
     public event Action<AdType> OnAdsShowHandler;
     public event Action<AdType> OnAdsRemoveHandler;
     public event Action<string, int, bool> OnAdsRewardHandler;
+    public event Action<AdType> OnAdsFailedHandler;
 
     public event Action<string> OnPurchaseSuccessEvent;
+    public event Action<string> OnPurchaseFailedEvent;
+    public event Action<string> OnPurchaseCancelledEvent;
+    public event Action<string> OnRestoreFailedEvent;
     public event Action<string[]> OnRestoreQuerySuccessEvent;
     public event Action<string> OnRestoreSuccessEvent;
     public event Action OnStartIapEvent;
     public event Action OnEndIapEvent;
 
     private bool m_RewardNextAd;
+    private bool m_FailNextAd;
+    private bool m_FailNextRequest;
+    private bool m_CancelNextRequest;
     private bool m_NetworkDown;
     private readonly List<string> m_Delivered = new List<string>();
 
@@ -84,6 +91,15 @@ public class PluginManager : MonoBehaviour
     // Returns false (nothing shown, no callback) unless a test asked for a reward.
     public bool ShowRewardAdOrShowCrossIfRewardNotReady(string placement)
     {
+        if (m_FailNextAd)
+        {
+            m_FailNextAd = false;
+            if (OnAdsFailedHandler != null)
+            {
+                OnAdsFailedHandler(AdType.Reward);
+            }
+            return true;
+        }
         if (!m_RewardNextAd)
         {
             return false;
@@ -118,6 +134,15 @@ public class PluginManager : MonoBehaviour
         {
             OnStartIapEvent();
         }
+        if (m_FailNextRequest)
+        {
+            m_FailNextRequest = false;
+            Action<string> failed = m_CancelNextRequest ? OnPurchaseCancelledEvent : OnPurchaseFailedEvent;
+            if (failed != null)
+            {
+                failed(iapId);
+            }
+        }
         if (OnEndIapEvent != null)
         {
             OnEndIapEvent();
@@ -126,6 +151,15 @@ public class PluginManager : MonoBehaviour
 
     public void RestoreAllPurchases()
     {
+        if (m_FailNextRequest)
+        {
+            m_FailNextRequest = false;
+            if (OnRestoreFailedEvent != null)
+            {
+                OnRestoreFailedEvent(null);
+            }
+            return;
+        }
         if (OnRestoreQuerySuccessEvent != null)
         {
             OnRestoreQuerySuccessEvent(m_Delivered.ToArray());
@@ -152,6 +186,19 @@ public class PluginManager : MonoBehaviour
     public void RewardNextAd()
     {
         m_RewardNextAd = true;
+    }
+
+    // Makes the next rewarded ad report ready, then fail to show.
+    public void FailNextAd()
+    {
+        m_FailNextAd = true;
+    }
+
+    // Makes the next purchase report failed (or cancelled), or the next restore report failed.
+    public void FailNextRequest(bool cancelled)
+    {
+        m_FailNextRequest = true;
+        m_CancelNextRequest = cancelled;
     }
 
     // Takes the network down or brings it back up; it is up again after EngineHost.Reset.
