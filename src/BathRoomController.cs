@@ -147,7 +147,7 @@ public class BathRoomController : UIController {
         }
         else
         {
-            tool.OnToolTweenOver += delegate { };
+            tool.OnToolTweenOver += delegate { tool.drag.canDrag = true; };
         }
     }
 

@@ -82,9 +82,8 @@ public class CharacterIcon : MonoBehaviour
         {
             Vector3 pos = m_keyPoints[nextIndex] - transform.position;
             float a = pos.x * pos.x + pos.y * pos.y;
-            // Duration is 0.2 times the squared XY distance, not the distance: a 10-unit step
-            // takes 20 s.
-            float t = a * 0.2f;
+            // Duration is 0.2 s per unit of XY distance: a 10-unit step takes 2 s.
+            float t = Mathf.Sqrt(a) * 0.2f;
 
             transform.DOMove(m_keyPoints[nextIndex], t).SetEase(Ease.Linear).OnComplete(() =>
             {

@@ -372,9 +372,8 @@ public class PlasterView : PopView
                 if (colliders == null || colliders.Length == 0)
                 {
                     Transform temp = obj.transform;
-                    // Destroy is deferred to the end of the frame, so the shrink tween still gets
-                    // its transform; the OnComplete destroy covers a later finish.
-                    Destroy(obj);
+                    // Destroy waits for the 0.5 s shrink; the OnComplete destroy covers a later finish.
+                    Destroy(obj, 0.5f);
                     temp.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack).OnComplete(() =>
                     {
                         Destroy(temp.gameObject);

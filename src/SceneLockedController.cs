@@ -40,6 +40,7 @@ public class SceneLockedController : MonoBehaviour
     {
         Messenger.RemoveListener("event_unlock_levels", Remove);
         Messenger.RemoveListener("event_unlock_full", Remove);
+        Messenger.RemoveListener("event_unlock_level", Remove);
     }
 
 
@@ -90,7 +91,7 @@ public class SceneLockedController : MonoBehaviour
         yield return new WaitForSeconds(0.25f);
         btnLock.GetComponent<Button>().enabled = true;
 
-        // Registered here, unlike the pack events in OnEnable, and never removed.
+        // Registered here, unlike the pack events in OnEnable, and removed with them in OnDisable.
         Messenger.AddListener("event_unlock_level", Remove);
         if (btnLock)
             OnClickLock();

@@ -151,6 +151,7 @@ public class UIEffect : Effect
         else
         {
             effectTarget.DOMove(m_targetPos, tweenTime)
+                .SetEase(easeShow)
                 .SetDelay(delay)
                 .OnComplete(() =>
                 {
@@ -167,11 +168,10 @@ public class UIEffect : Effect
         effectTarget.DOMove(disAppearPos, tweenTimeDisappear)
             .SetEase(easeDisappear)
             .OnComplete(() => {
-                // When false, disAppearEnd is never called and the object stays active at the end
-                // point.
+                disAppearEnd();
+                // When false, the object stays active at the end point.
                 if (disAppearAffterEffect)
                 {
-                    disAppearEnd();
                     effectTarget.gameObject.SetActive(false);
                 }
             });

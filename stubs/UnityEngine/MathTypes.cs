@@ -243,6 +243,7 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
+        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
